@@ -1,0 +1,189 @@
+using System;
+using System.Numerics;
+using System.Runtime.InteropServices;
+
+namespace SystemInventory
+{
+    internal sealed partial class CodeGenerator
+    {
+        /// <summary>
+        /// IP_ADAPTER_INFO as GetAdaptersInfo fills it; the records are linked through Next.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        internal struct AdapterInfo
+        {
+            public IntPtr Next;
+            public int ComboIndex;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+            public string AdapterName;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 132)]
+            public string Description;
+            public uint AddressLength;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] Address;
+            public int Index;
+            public uint Type;
+            public uint DhcpEnabled;
+            public IntPtr CurrentIpAddress;
+            public AddressString IpAddressList;
+            public AddressString GatewayList;
+            public AddressString DhcpServer;
+            public bool HaveWins;
+            public AddressString PrimaryWinsServer;
+            public AddressString SecondaryWinsServer;
+            public long LeaseObtained;
+            public long LeaseExpires;
+        }
+
+        /// <summary>
+        /// IP_ADDR_STRING, the list entries inside AdapterInfo.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        internal struct AddressString
+        {
+            public IntPtr Next;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+            public string IpAddress;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+            public string IpMask;
+            public int Context;
+        }
+
+        internal static void InitializeBase(object e)
+        {
+        }
+
+        internal partial class DiskSerialReader
+        {
+            /// <summary>
+            /// STORAGE_PROPERTY_ID; the default is the device property.
+            /// </summary>
+            internal enum ShareFlags
+            {
+                StorageDeviceProperty = 0
+            }
+
+            /// <summary>
+            /// STORAGE_QUERY_TYPE; the default is the standard query.
+            /// </summary>
+            internal enum AccessMode
+            {
+                PropertyStandardQuery = 0
+            }
+
+            /// <summary>
+            /// STORAGE_PROPERTY_QUERY, the input of IOCTL_STORAGE_QUERY_PROPERTY.
+            /// </summary>
+            [StructLayout(LayoutKind.Sequential)]
+            internal struct DeviceQuery
+            {
+                public ShareFlags PropertyId;
+                public AccessMode QueryType;
+                [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
+                public byte[] AdditionalParameters;
+            }
+
+            /// <summary>
+            /// STORAGE_DEVICE_DESCRIPTOR; the offsets count from the start of the output buffer.
+            /// </summary>
+            [StructLayout(LayoutKind.Sequential)]
+            internal struct StorageDescriptor
+            {
+                public uint Version;
+                public uint Size;
+                public byte DeviceType;
+                public byte DeviceTypeModifier;
+                [MarshalAs(UnmanagedType.U1)]
+                public bool RemovableMedia;
+                [MarshalAs(UnmanagedType.U1)]
+                public bool CommandQueueing;
+                public uint VendorIdOffset;
+                public uint ProductIdOffset;
+                public uint ProductRevisionOffset;
+                public uint SerialNumberOffset;
+                public int BusType;
+                public uint RawPropertiesLength;
+                [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
+                public byte[] RawDeviceProperties;
+            }
+
+            internal static void FreeNativeMemory(IntPtr e)
+            {
+                Marshal.FreeHGlobal(e);
+            }
+
+            internal static void RunStartupCheck()
+            {
+            }
+
+            internal static void RunRuntimeCheck()
+            {
+            }
+        }
+
+        private sealed partial class DynamicOps
+        {
+            internal enum ComparisonResult
+            {
+                Less = -1,
+                Equal = 0,
+                Greater = 1
+            }
+
+            internal static ComparisonResult Compare(BigNumber e, BigNumber o)
+            {
+                return (ComparisonResult)Math.Sign(e.Value.CompareTo(o.Value));
+            }
+
+            /// <summary>
+            /// Appends a 32-bit word below the number's lowest word.
+            /// </summary>
+            internal static BigNumber Combine(BigNumber e, uint o)
+            {
+                return new BigNumber((e.Value << 32) | o);
+            }
+
+            /// <summary>
+            /// Takes the 32-bit word at the given index, counted from the lowest.
+            /// </summary>
+            internal static uint Extract(BigNumber e, uint o)
+            {
+                return (uint)((e.Value >> (int)(32 * o)) & uint.MaxValue);
+            }
+
+            internal struct BigNumber
+            {
+                public BigNumber(BigInteger value)
+                {
+                    Value = value;
+                }
+
+                public BigInteger Value { get; }
+
+                /// <summary>
+                /// BigInteger is kept normalized by itself, so processing leaves the value as it is.
+                /// </summary>
+                public void Process()
+                {
+                }
+
+                public static implicit operator BigNumber(uint e) => new BigNumber(e);
+                public static implicit operator BigNumber(int e) => new BigNumber(e);
+                public static BigNumber operator <<(BigNumber e, int o) => new BigNumber(e.Value << o);
+                public static BigNumber operator >>(BigNumber e, int o) => new BigNumber(e.Value >> o);
+                public static BigNumber operator *(BigNumber e, BigNumber o) => new BigNumber(e.Value * o.Value);
+                public static uint operator %(BigNumber e, uint o) => (uint)(e.Value % o);
+                public static bool operator ==(BigNumber e, uint o) => e.Value == o;
+                public static bool operator !=(BigNumber e, uint o) => e.Value != o;
+            }
+
+            internal sealed class ValueCombiner
+            {
+                public BigNumber Combine(BigNumber e, BigNumber o)
+                {
+                    return new BigNumber(e.Value + o.Value);
+                }
+            }
+        }
+    }
+}
