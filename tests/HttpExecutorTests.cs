@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using HttpExecutor;
 using HttpExecutor.Models.TlsClientModels;
 using Xunit;
 
@@ -84,6 +85,17 @@ namespace Tests
             Assert.Equal(5, notifications.Count(l => l.StartsWith("OnRequestNotify: GET ")));
             Assert.Contains(notifications, l => l.StartsWith("OnResponseNotify: 302 ") && l.EndsWith("/redirect"));
             Assert.Equal(3, notifications.Count(l => l.StartsWith("OnResponseNotify: 200 ")));
+        }
+
+        [Fact]
+        public void ClosePoolDropsOnlyThatThreadsConnections()
+        {
+            var pool = HttpConnectionPoolChilkat.Instance;
+            var client = pool.GetClient(42);
+            var other = pool.GetClient(43);
+            HttpExecutorWorker.Instance.ClosePool(42);
+            Assert.NotSame(client, pool.GetClient(42));
+            Assert.Same(other, pool.GetClient(43));
         }
 
         [Fact]

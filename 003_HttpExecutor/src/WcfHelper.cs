@@ -29,17 +29,15 @@ namespace Global.WcfHelpers
     }
 
     /// <summary>
-    /// Keeps a channel and the factory that made it.
+    /// Keeps an open channel.
     /// </summary>
     public class WcfKeeper<T>
     {
-        public WcfKeeper(ChannelFactory<T> factory, T service)
+        public WcfKeeper(T service)
         {
-            Factory = factory;
             Service = service;
         }
 
-        public ChannelFactory<T> Factory { get; }
         public T Service { get; }
     }
 
@@ -107,7 +105,7 @@ namespace Global.WcfHelpers
                     var service = factory.CreateChannel();
                     ((IClientChannel)service).OperationTimeout = info.OperationTimeout;
                     ((IClientChannel)service).Open();
-                    keeper = new WcfKeeper<T>(factory, service);
+                    keeper = new WcfKeeper<T>(service);
                     return true;
                 }
                 catch (Exception e)
