@@ -88,9 +88,10 @@ namespace SystemInventory
                 foreach (string raw in text.Split(new[] { Resources2.ResourceLookup.pAH02liPS(3284) }, StringSplitOptions.None))
                 {
                     string line = raw.TrimStart(' ');
-                    if (line.StartsWith(open) && line.IndexOf(close, open.Length) >= 0)
+                    int end = line.StartsWith(open) ? line.IndexOf(close, open.Length) : -1;
+                    if (end >= 0)
                     {
-                        record = new LicenseRecord(line.Substring(open.Length, line.IndexOf(close, open.Length) - open.Length));
+                        record = new LicenseRecord(line.Substring(open.Length, end - open.Length));
                         records.AddSection(record);
                         continue;
                     }
@@ -103,8 +104,9 @@ namespace SystemInventory
                         key = key.Substring(0, key.Length - space.Length);
                     if (value.StartsWith(space))
                         value = value.Substring(space.Length);
-                    if (value.IndexOf(comment) >= 0)
-                        value = value.Substring(0, value.IndexOf(comment));
+                    int commentStart = value.IndexOf(comment);
+                    if (commentStart >= 0)
+                        value = value.Substring(0, commentStart);
                     if (value.Length > 1 && value[0] == '"' && value[value.Length - 1] == '"')
                         value = value.Substring(1, value.Length - 2);
                     record.Values[key] = value;
