@@ -9,6 +9,10 @@ using Microsoft.Win32;
 using SystemInventory;
 using Xunit;
 
+// Mono's configuration system is not safe for first reads from several threads at once (the WCF
+// client and the trace listeners both read it), so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class BotLoaderTests
