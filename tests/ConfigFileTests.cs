@@ -124,6 +124,13 @@ namespace Tests
 
             var twice = text + writer.ToString();
             Assert.Throws<ArgumentException>(() => new ConfigReader(new MemoryStream(Encoding.UTF8.GetBytes(twice))));
+
+            // A writer that is dropped undisposed leaves, when finalized, its TextWriter to the caller.
+            var kept = new StringWriter();
+            new Action(() => new IniWriter(kept).WriteBlankLine())();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            kept.Write("still open");
         }
     }
 }

@@ -310,12 +310,14 @@ namespace MessageDialogs
                 // Swapping the colours when not flat means the gradient runs from the end colour
                 // to the start colour, so the Gradient_* properties name ends of the fill only
                 // while flat is true.
-                LinearGradientBrush brush = new LinearGradientBrush(rect, fromColor, toColor, mode);
-                // 0.7 puts the peak of the bell curve at 70% of the way along the gradient, with
-                // both edges fading toward fromColor.
-                if (bellShape)
-                    brush.SetSigmaBellShape(0.7f);
-                e.Graphics.FillRectangle(brush, rect);
+                using (LinearGradientBrush brush = new LinearGradientBrush(rect, fromColor, toColor, mode))
+                {
+                    // 0.7 puts the peak of the bell curve at 70% of the way along the gradient, with
+                    // both edges fading toward fromColor.
+                    if (bellShape)
+                        brush.SetSigmaBellShape(0.7f);
+                    e.Graphics.FillRectangle(brush, rect);
+                }
             }
         }
     }

@@ -9,8 +9,7 @@ namespace SystemInventory
         {
             /// <summary>
             /// Six path fields are made relative to the target file only for the write and put back
-            /// afterwards. Restoring only happens on normal return; an exception while writing
-            /// leaves the fields in relative form.
+            /// afterwards, also when the write throws.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void WriteRecord(string path, bool compressed)
@@ -25,53 +24,64 @@ namespace SystemInventory
                 ActivationCode = (string)TrimText(ActivationCode);
                 string activationCode = ActivationCode;
 
-                if (GetLength(Header2) > 0)
+                try
                 {
-                    Header2 = MakeRelativePath(path, Header2);
-                }
-                if (GetLength(Header) > 0)
-                {
-                    Header = MakeRelativePath(path, Header);
-                }
-                // Unlike the other fields this reads Length directly, so a null Footer throws
-                // here.
-                if (Footer.Length > 0)
-                {
-                    Footer = MakeRelativePath(path, Footer);
-                }
-                if (GetLength(CompanyName) > 0)
-                {
-                    CompanyName = MakeRelativePath(path, CompanyName);
-                }
-                if (GetLength(ActivationCode) > 0)
-                {
-                    ActivationCode = MakeRelativePath(path, ActivationCode);
-                }
-                if (GetLength(Caption) > 0)
-                {
-                    Caption = MakeRelativePath(path, Caption);
-                }
+                    if (GetLength(Header2) > 0)
+                    {
+                        Header2 = MakeRelativePath(path, Header2);
+                    }
+                    if (GetLength(Header) > 0)
+                    {
+                        Header = MakeRelativePath(path, Header);
+                    }
+                    // Unlike the other fields this reads Length directly, so a null Footer throws
+                    // here.
+                    if (Footer.Length > 0)
+                    {
+                        Footer = MakeRelativePath(path, Footer);
+                    }
+                    if (GetLength(CompanyName) > 0)
+                    {
+                        CompanyName = MakeRelativePath(path, CompanyName);
+                    }
+                    if (GetLength(ActivationCode) > 0)
+                    {
+                        ActivationCode = MakeRelativePath(path, ActivationCode);
+                    }
+                    if (GetLength(Caption) > 0)
+                    {
+                        Caption = MakeRelativePath(path, Caption);
+                    }
 
-                // Both branches run after the paths are rewritten, so either format stores
-                // relative paths.
-                if (compressed)
-                {
-                    byte[] data = ExportCompressed();
-                    FileStream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
-                    WriteBytes(stream, data, 0, data.Length);
-                    CloseStream(stream);
+                    // Both branches run after the paths are rewritten, so either format stores
+                    // relative paths.
+                    if (compressed)
+                    {
+                        byte[] data = ExportCompressed();
+                        FileStream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
+                        try
+                        {
+                            WriteBytes(stream, data, 0, data.Length);
+                        }
+                        finally
+                        {
+                            CloseStream(stream);
+                        }
+                    }
+                    else
+                    {
+                        SetName(BuildReport(false, false), path);
+                    }
                 }
-                else
+                finally
                 {
-                    SetName(BuildReport(false, false), path);
+                    Header2 = header2;
+                    Header = header;
+                    Caption = caption;
+                    ActivationCode = activationCode;
+                    Footer = footer;
+                    CompanyName = companyName;
                 }
-
-                Header2 = header2;
-                Header = header;
-                Caption = caption;
-                ActivationCode = activationCode;
-                Footer = footer;
-                CompanyName = companyName;
             }
         }
     }

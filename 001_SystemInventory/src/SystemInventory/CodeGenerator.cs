@@ -357,11 +357,15 @@ namespace SystemInventory
 			protected virtual void Dispose(bool e)
 			{
 				// The writer is closed before its underlying stream; baseStream may be null when
-				// the writer was not a StreamWriter.
+				// the writer was not a StreamWriter. Both are managed objects, so only Dispose
+				// closes them, never the finalizer.
 				if (!this.disposed)
 				{
-					CodeGenerator.IniWriter.XlPyQC0ss32GEOakbWn(this.baseWriter);
-					CodeGenerator.IniWriter.nxb6va0UqhQPHLx6jMO(this.baseStream);
+					if (e)
+					{
+						CodeGenerator.IniWriter.XlPyQC0ss32GEOakbWn(this.baseWriter);
+						CodeGenerator.IniWriter.nxb6va0UqhQPHLx6jMO(this.baseStream);
+					}
 					this.disposed = true;
 					if (e)
 					{
@@ -371,8 +375,8 @@ namespace SystemInventory
 			}
 
 			/// <summary>
-			/// Runs the same cleanup with a false argument, so the final call in Dispose(bool) is
-			/// skipped here.
+			/// Runs the same cleanup with a false argument, so the writer, the stream and the final
+			/// call in Dispose(bool) are skipped here.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			~IniWriter()
@@ -381,9 +385,8 @@ namespace SystemInventory
 			}
 
 			/// <summary>
-			/// With quoting on, the value is wrapped first and RemoveQuotes runs over the wrapped
-			/// text, so whatever it strips is stripped from the added quotes as well as from the
-			/// value.
+			/// With quoting on, RemoveQuotes runs over the value first and the result is then wrapped,
+			/// so the added quotes stay.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private string FormatValue(string e)
@@ -391,7 +394,7 @@ namespace SystemInventory
 				string result;
 				if (this.quoteValues)
 				{
-					result = this.RemoveQuotes('"' + e + '"');
+					result = '"' + this.RemoveQuotes(e) + '"';
 				}
 				else
 				{
