@@ -92,12 +92,12 @@ namespace Tests
             Assert.Equal(1, loaded.MaxSeats);
             Assert.Equal(Licensing2.LicenseEdition.Trial_Days, loaded.Edition);
             Assert.True(loaded.AllowOffline);
-            Assert.Null(loaded.CecufmARou);
+            Assert.Null(loaded.NestedReader);
             Assert.Equal("1", Assert.Single(loaded.Attributes).Value);
             Assert.Empty(loaded.EncodedData);
 
             loaded.LoadFromFile(WriteRecord(Id(12018), Id(12102), "065066"));
-            Assert.NotNull(loaded.CecufmARou);
+            Assert.NotNull(loaded.NestedReader);
         }
 
         [Fact]
@@ -113,7 +113,7 @@ namespace Tests
             writer.WriteKeyValueWithComment("other", "b", "note");
             writer.WriteSection("second");
             writer.WriteKey("name", "c=d");
-            writer.Close2();
+            writer.Close();
             Assert.Throws<InvalidOperationException>(() => writer.WriteSection("late"));
 
             var records = new ConfigReader(new MemoryStream(Encoding.UTF8.GetBytes(text.ToString()))).GetRecords();

@@ -293,7 +293,7 @@ namespace SystemInventory
 
                 try
                 {
-                    CecufmARou = null;
+                    NestedReader = null;
                     if (GetKeyValue(record, GetStringById(12102)) != null)
                     {
                         string encoded = (string)GetKeyValue(record, GetStringById(12102));
@@ -305,7 +305,7 @@ namespace SystemInventory
                         {
                             string chunk = encoded.Substring(index * 3, 3);
                             // A chunk above 255 or with non-digits throws, and the empty catch
-                            // below then leaves CecufmARou null, because it was cleared before
+                            // below then leaves NestedReader null, because it was cleared before
                             // parsing began.
                             buffer[index] = byte.Parse(chunk);
                         }
@@ -314,7 +314,7 @@ namespace SystemInventory
                         // ConfigReader is handed the stream after writing, so the position has to
                         // go back to the start or it would read from the end.
                         stream.Seek(0L, SeekOrigin.Begin);
-                        CecufmARou = new ConfigReader(stream);
+                        NestedReader = new ConfigReader(stream);
                     }
                 }
                 catch

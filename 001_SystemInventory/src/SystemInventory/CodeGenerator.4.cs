@@ -26,7 +26,7 @@ namespace SystemInventory
                 Values.CopyTo(array, arrayIndex);
             }
 
-            internal IEnumerator i9RRyMCLuw()
+            internal IEnumerator GetRecordEnumerator()
             {
                 return Values.GetEnumerator();
             }
@@ -121,32 +121,32 @@ namespace SystemInventory
 
         internal partial class IniWriter
         {
-            internal static void XlPyQC0ss32GEOakbWn(object e)
+            internal static void CloseWriter(object e)
             {
                 ((TextWriter)e).Close();
             }
 
-            internal static void Jt5GXa0gNJ5g2ipbrsn(object e)
+            internal static void FlushWriter(object e)
             {
                 ((TextWriter)e).Flush();
             }
 
-            internal static object shIYgM01hrIOXbbgZkr(object e, object o, object a, object b)
+            internal static object ConcatStrings(object e, object o, object a, object b)
             {
                 return string.Concat(e, o, a, b);
             }
 
-            internal static object bE7mb50Pg9QDAFZVi7Q(object[] e)
+            internal static object ConcatStrings(object[] e)
             {
                 return string.Concat(e);
             }
 
-            internal static object S1voh00LUfQ38bGM0XF(object e, object o, object a)
+            internal static object ConcatStrings(object e, object o, object a)
             {
                 return string.Concat(e, o, a);
             }
 
-            internal static void qPcdPu0YwIG5uGwmDAY(object e, bool o)
+            internal static void DisposeWriter(object e, bool o)
             {
                 ((IniWriter)e).Dispose(o);
             }
@@ -154,22 +154,22 @@ namespace SystemInventory
             /// <summary>
             /// The base stream is null when the writer was not a StreamWriter.
             /// </summary>
-            internal static void nxb6va0UqhQPHLx6jMO(object e)
+            internal static void CloseStream(object e)
             {
                 ((Stream)e)?.Close();
             }
 
-            internal static void SkjYRp0y7oMi3b0D3Ec(object e)
+            internal static void SuppressFinalize(object e)
             {
                 GC.SuppressFinalize(e);
             }
 
-            internal static void Saqy6f0zkcDrFaqWwSc(object e, string o)
+            internal static void WriteText(object e, string o)
             {
                 ((TextWriter)e).Write(o);
             }
 
-            internal static object q02E8bxR5oRqINuEWkZ(object e, object o)
+            internal static object ConcatStrings(object e, object o)
             {
                 return string.Concat(e, o);
             }

@@ -36,7 +36,7 @@ namespace SystemInventory
             public int MaxSeats = 1;
             public int GracePeriodDays = 5;
             public string MinimumVersion = "";
-            public ConfigReader CecufmARou;
+            public ConfigReader NestedReader;
             public readonly Dictionary<string, string> Attributes = new Dictionary<string, string>();
 
             /// <summary>

@@ -121,7 +121,7 @@ namespace SystemInventory
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static object GetTableEnumerator(object e)
 			{
-				return ((CodeGenerator.SectionTable)e).i9RRyMCLuw();
+				return ((CodeGenerator.SectionTable)e).GetRecordEnumerator();
 			}
 		}
 
@@ -235,16 +235,16 @@ namespace SystemInventory
 			/// method throws InvalidOperationException.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void Close2()
+			public void Close()
 			{
-				CodeGenerator.IniWriter.XlPyQC0ss32GEOakbWn(this.baseWriter);
+				CodeGenerator.IniWriter.CloseWriter(this.baseWriter);
 				this.state = CodeGenerator.WriterState.Closed;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void Flush()
 			{
-				CodeGenerator.IniWriter.Jt5GXa0gNJ5g2ipbrsn(this.baseWriter);
+				CodeGenerator.IniWriter.FlushWriter(this.baseWriter);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -274,7 +274,7 @@ namespace SystemInventory
 			{
 				this.ThrowIfClosed();
 				this.state = CodeGenerator.WriterState.Section;
-				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.shIYgM01hrIOXbbgZkr(CodeGenerator.IniWriter.GetResourceString(3292), e, CodeGenerator.IniWriter.GetResourceString(3298), this.FormatComment(o)));
+				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(CodeGenerator.IniWriter.GetResourceString(3292), e, CodeGenerator.IniWriter.GetResourceString(3298), this.FormatComment(o)));
 			}
 
 			/// <summary>
@@ -285,7 +285,7 @@ namespace SystemInventory
 			public void WriteKey(string e, string o)
 			{
 				this.ValidateState();
-				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.bE7mb50Pg9QDAFZVi7Q(new object[]
+				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(new object[]
 				{
 					e,
 					CodeGenerator.IniWriter.GetResourceString(320),
@@ -299,7 +299,7 @@ namespace SystemInventory
 			public void WriteKeyValueWithComment(string e, string o, string a)
 			{
 				this.ValidateState();
-				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.bE7mb50Pg9QDAFZVi7Q(new object[]
+				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(new object[]
 				{
 					e,
 					CodeGenerator.IniWriter.GetResourceString(320),
@@ -343,14 +343,14 @@ namespace SystemInventory
 				}
 				else
 				{
-					this.WriteTerminatedLine((string)CodeGenerator.IniWriter.S1voh00LUfQ38bGM0XF(this.commentChar, Resources2.ResourceLookup.pAH02liPS(320), e));
+					this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(this.commentChar, Resources2.ResourceLookup.pAH02liPS(320), e));
 				}
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void Dispose()
 			{
-				CodeGenerator.IniWriter.qPcdPu0YwIG5uGwmDAY(this, true);
+				CodeGenerator.IniWriter.DisposeWriter(this, true);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -363,13 +363,13 @@ namespace SystemInventory
 				{
 					if (e)
 					{
-						CodeGenerator.IniWriter.XlPyQC0ss32GEOakbWn(this.baseWriter);
-						CodeGenerator.IniWriter.nxb6va0UqhQPHLx6jMO(this.baseStream);
+						CodeGenerator.IniWriter.CloseWriter(this.baseWriter);
+						CodeGenerator.IniWriter.CloseStream(this.baseStream);
 					}
 					this.disposed = true;
 					if (e)
 					{
-						CodeGenerator.IniWriter.SkjYRp0y7oMi3b0D3Ec(this);
+						CodeGenerator.IniWriter.SuppressFinalize(this);
 					}
 				}
 			}
@@ -381,7 +381,7 @@ namespace SystemInventory
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			~IniWriter()
 			{
-				CodeGenerator.IniWriter.qPcdPu0YwIG5uGwmDAY(this, false);
+				CodeGenerator.IniWriter.DisposeWriter(this, false);
 			}
 
 			/// <summary>
@@ -457,7 +457,7 @@ namespace SystemInventory
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private void WriteIndentedLine(string e)
 			{
-				CodeGenerator.IniWriter.Saqy6f0zkcDrFaqWwSc(this.baseWriter, this.indentBuffer.ToString() + e);
+				CodeGenerator.IniWriter.WriteText(this.baseWriter, this.indentBuffer.ToString() + e);
 			}
 
 			/// <summary>
@@ -467,7 +467,7 @@ namespace SystemInventory
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private void WriteTerminatedLine(string e)
 			{
-				this.WriteIndentedLine((string)CodeGenerator.IniWriter.q02E8bxR5oRqINuEWkZ(e, this.newLine));
+				this.WriteIndentedLine((string)CodeGenerator.IniWriter.ConcatStrings(e, this.newLine));
 			}
 
 			/// <summary>
