@@ -8,12 +8,12 @@ namespace SystemInventory
         internal sealed partial class ConfigFile
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void LoadFromRecord(ConfigReader e)
+            public void LoadFromRecord(ConfigReader reader)
             {
                 // The record looked up by this id is dereferenced outside any try block, so a file
                 // without it throws NullReferenceException here rather than falling back to
                 // defaults.
-                LicenseRecord record = (LicenseRecord)FindItem(e.GetRecords(), GetStringById(12018));
+                LicenseRecord record = (LicenseRecord)FindItem(reader.GetRecords(), GetStringById(12018));
 
                 // Every setting below follows the same pattern: a missing key or a value that
                 // fails to parse falls back to a fixed default, so a partial or damaged record
@@ -344,12 +344,12 @@ namespace SystemInventory
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void DecompressPayload(byte[] e)
+            public void DecompressPayload(byte[] payload)
             {
                 // The payload is copied into a stream before Decompress runs. The result is then
                 // copied into a second stream, rewound, and handed to ConfigReader.
                 MemoryStream input = new MemoryStream();
-                WriteBytes(input, e, 0, e.Length);
+                WriteBytes(input, payload, 0, payload.Length);
                 CodeGenerator generator = new CodeGenerator();
                 byte[] data = (byte[])Decompress(generator, input, true);
                 MemoryStream output = new MemoryStream(data.Length);
@@ -364,11 +364,11 @@ namespace SystemInventory
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void LoadFromFile(string e)
+            public void LoadFromFile(string path)
             {
                 // The whole file is read into memory at once. The file is not disposed if Read
                 // throws before CloseStream.
-                FileStream file = new FileStream(e, FileMode.Open, FileAccess.Read);
+                FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read);
                 file.Seek(0L, SeekOrigin.Begin);
                 byte[] content = new byte[file.Length];
                 file.Read(content, 0, content.Length);
@@ -390,19 +390,19 @@ namespace SystemInventory
                 // Relative references are resolved against the settings file's own location, and
                 // only after ApplyRecord has filled them in. Empty values stay empty.
                 if (GetLength(Header2) > 0)
-                    Header2 = CombinePath(e, Header2);
+                    Header2 = CombinePath(path, Header2);
                 if (GetLength(Header) > 0)
-                    Header = CombinePath(e, Header);
+                    Header = CombinePath(path, Header);
                 // Unlike the others, Footer is accessed through .Length directly, so a null Footer
                 // throws here.
                 if (Footer.Length > 0)
-                    Footer = CombinePath(e, Footer);
+                    Footer = CombinePath(path, Footer);
                 if (GetLength(CompanyName) > 0)
-                    CompanyName = CombinePath(e, CompanyName);
+                    CompanyName = CombinePath(path, CompanyName);
                 if (GetLength(Caption) > 0)
-                    Caption = CombinePath(e, Caption);
+                    Caption = CombinePath(path, Caption);
                 if (GetLength(ActivationCode) > 0)
-                    ActivationCode = CombinePath(e, ActivationCode);
+                    ActivationCode = CombinePath(path, ActivationCode);
             }
         }
     }

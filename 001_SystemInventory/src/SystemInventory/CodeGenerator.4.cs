@@ -77,14 +77,14 @@ namespace SystemInventory
         {
             private readonly SectionCollection records = new SectionCollection();
 
-            public ConfigReader(Stream e)
+            public ConfigReader(Stream stream)
             {
                 string space = Resources2.ResourceLookup.pAH02liPS(320);
                 string open = Resources2.ResourceLookup.pAH02liPS(3292);
                 string close = Resources2.ResourceLookup.pAH02liPS(3298);
                 string comment = space + ';';
                 LicenseRecord record = null;
-                string text = new StreamReader(e, Encoding.UTF8).ReadToEnd();
+                string text = new StreamReader(stream, Encoding.UTF8).ReadToEnd();
                 foreach (string raw in text.Split(new[] { Resources2.ResourceLookup.pAH02liPS(3284) }, StringSplitOptions.None))
                 {
                     string line = raw.TrimStart(' ');
@@ -121,57 +121,57 @@ namespace SystemInventory
 
         internal partial class IniWriter
         {
-            internal static void CloseWriter(object e)
+            internal static void CloseWriter(object writer)
             {
-                ((TextWriter)e).Close();
+                ((TextWriter)writer).Close();
             }
 
-            internal static void FlushWriter(object e)
+            internal static void FlushWriter(object writer)
             {
-                ((TextWriter)e).Flush();
+                ((TextWriter)writer).Flush();
             }
 
-            internal static object ConcatStrings(object e, object o, object a, object b)
+            internal static object ConcatStrings(object first, object second, object third, object fourth)
             {
-                return string.Concat(e, o, a, b);
+                return string.Concat(first, second, third, fourth);
             }
 
-            internal static object ConcatStrings(object[] e)
+            internal static object ConcatStrings(object[] values)
             {
-                return string.Concat(e);
+                return string.Concat(values);
             }
 
-            internal static object ConcatStrings(object e, object o, object a)
+            internal static object ConcatStrings(object first, object second, object third)
             {
-                return string.Concat(e, o, a);
+                return string.Concat(first, second, third);
             }
 
-            internal static void DisposeWriter(object e, bool o)
+            internal static void DisposeWriter(object writer, bool disposing)
             {
-                ((IniWriter)e).Dispose(o);
+                ((IniWriter)writer).Dispose(disposing);
             }
 
             /// <summary>
             /// The base stream is null when the writer was not a StreamWriter.
             /// </summary>
-            internal static void CloseStream(object e)
+            internal static void CloseStream(object stream)
             {
-                ((Stream)e)?.Close();
+                ((Stream)stream)?.Close();
             }
 
-            internal static void SuppressFinalize(object e)
+            internal static void SuppressFinalize(object writer)
             {
-                GC.SuppressFinalize(e);
+                GC.SuppressFinalize(writer);
             }
 
-            internal static void WriteText(object e, string o)
+            internal static void WriteText(object writer, string text)
             {
-                ((TextWriter)e).Write(o);
+                ((TextWriter)writer).Write(text);
             }
 
-            internal static object ConcatStrings(object e, object o)
+            internal static object ConcatStrings(object first, object second)
             {
-                return string.Concat(e, o);
+                return string.Concat(first, second);
             }
         }
     }

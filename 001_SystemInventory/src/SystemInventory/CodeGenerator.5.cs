@@ -86,9 +86,9 @@ namespace SystemInventory
             /// <summary>
             /// The reverse of the replacements that LoadFromRecord makes on each attribute part.
             /// </summary>
-            private static string EscapeAttribute(string e)
+            private static string EscapeAttribute(string part)
             {
-                return ReplaceText(ReplaceText(e, GetStringById(2460), GetStringById(9028)), GetStringById(9006), GetStringById(9012));
+                return ReplaceText(ReplaceText(part, GetStringById(2460), GetStringById(9028)), GetStringById(9006), GetStringById(9012));
             }
 
             public byte[] ExportCompressed()
@@ -124,10 +124,10 @@ namespace SystemInventory
             /// <summary>
             /// LoadFromRecord, then the path fields, which the record keeps under their own names.
             /// </summary>
-            public void ApplyRecord(ConfigReader e)
+            public void ApplyRecord(ConfigReader reader)
             {
-                LoadFromRecord(e);
-                LicenseRecord record = (LicenseRecord)FindItem(e.GetRecords(), GetStringById(12018));
+                LoadFromRecord(reader);
+                LicenseRecord record = (LicenseRecord)FindItem(reader.GetRecords(), GetStringById(12018));
                 Header2 = record.GetValue(nameof(Header2)) ?? Header2;
                 Header = record.GetValue(nameof(Header)) ?? Header;
                 Footer = record.GetValue(nameof(Footer)) ?? Footer;
@@ -136,20 +136,20 @@ namespace SystemInventory
                 ActivationCode = record.GetValue(nameof(ActivationCode)) ?? ActivationCode;
             }
 
-            public static object TrimText(string e) => e.Trim();
-            public static int GetLength(string e) => e?.Length ?? 0;
-            public static void WriteBytes(Stream e, byte[] o, int a, int b) => e.Write(o, a, b);
-            public static void CloseStream(Stream e) => e.Close();
+            public static object TrimText(string text) => text.Trim();
+            public static int GetLength(string text) => text?.Length ?? 0;
+            public static void WriteBytes(Stream stream, byte[] buffer, int offset, int count) => stream.Write(buffer, offset, count);
+            public static void CloseStream(Stream stream) => stream.Close();
             public static void SetName(string text, string path) => File.WriteAllText(path, text);
-            public static object GetStringById(int e) => EncodingHelpers.CharacterMap.GetString(e);
-            public static object FindItem(SectionCollection e, object o) => e[(string)o];
-            public static object GetKeyValue(object e, object o) => ((LicenseRecord)e).GetValue((string)o);
-            public static int ParseInt(string e) => int.Parse(e);
-            public static bool ParseBool(object e) => bool.Parse((string)e);
-            public static void AddName(StringBuilder e, object o) => e.Append((string)o);
-            public static object ToByteArray(object e) => Convert.FromBase64String((string)e);
-            public static object SplitText(string e, char[] o) => e.Split(o);
-            public static string ReplaceText(object e, object o, object a) => ((string)e).Replace((string)o, (string)a);
+            public static object GetStringById(int id) => EncodingHelpers.CharacterMap.GetString(id);
+            public static object FindItem(SectionCollection records, object name) => records[(string)name];
+            public static object GetKeyValue(object record, object key) => ((LicenseRecord)record).GetValue((string)key);
+            public static int ParseInt(string text) => int.Parse(text);
+            public static bool ParseBool(object text) => bool.Parse((string)text);
+            public static void AddName(StringBuilder builder, object text) => builder.Append((string)text);
+            public static object ToByteArray(object text) => Convert.FromBase64String((string)text);
+            public static object SplitText(string text, char[] separators) => text.Split(separators);
+            public static string ReplaceText(object text, object oldValue, object newValue) => ((string)text).Replace((string)oldValue, (string)newValue);
 
             /// <summary>
             /// The path of target as seen from the folder of the settings file.

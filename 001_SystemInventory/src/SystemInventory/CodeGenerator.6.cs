@@ -49,7 +49,7 @@ namespace SystemInventory
             public int Context;
         }
 
-        internal static void InitializeBase(object e)
+        internal static void InitializeBase(object instance)
         {
         }
 
@@ -107,9 +107,9 @@ namespace SystemInventory
                 public byte[] RawDeviceProperties;
             }
 
-            internal static void FreeNativeMemory(IntPtr e)
+            internal static void FreeNativeMemory(IntPtr memory)
             {
-                Marshal.FreeHGlobal(e);
+                Marshal.FreeHGlobal(memory);
             }
 
             internal static void RunStartupCheck()
@@ -130,25 +130,25 @@ namespace SystemInventory
                 Greater = 1
             }
 
-            internal static ComparisonResult Compare(BigNumber e, BigNumber o)
+            internal static ComparisonResult Compare(BigNumber left, BigNumber right)
             {
-                return (ComparisonResult)Math.Sign(e.Value.CompareTo(o.Value));
+                return (ComparisonResult)Math.Sign(left.Value.CompareTo(right.Value));
             }
 
             /// <summary>
             /// Appends a 32-bit word below the number's lowest word.
             /// </summary>
-            internal static BigNumber Combine(BigNumber e, uint o)
+            internal static BigNumber Combine(BigNumber number, uint word)
             {
-                return new BigNumber((e.Value << 32) | o);
+                return new BigNumber((number.Value << 32) | word);
             }
 
             /// <summary>
             /// Takes the 32-bit word at the given index, counted from the lowest.
             /// </summary>
-            internal static uint Extract(BigNumber e, uint o)
+            internal static uint Extract(BigNumber number, uint index)
             {
-                return (uint)((e.Value >> (int)(32 * o)) & uint.MaxValue);
+                return (uint)((number.Value >> (int)(32 * index)) & uint.MaxValue);
             }
 
             internal struct BigNumber
@@ -167,21 +167,21 @@ namespace SystemInventory
                 {
                 }
 
-                public static implicit operator BigNumber(uint e) => new BigNumber(e);
-                public static implicit operator BigNumber(int e) => new BigNumber(e);
-                public static BigNumber operator <<(BigNumber e, int o) => new BigNumber(e.Value << o);
-                public static BigNumber operator >>(BigNumber e, int o) => new BigNumber(e.Value >> o);
-                public static BigNumber operator *(BigNumber e, BigNumber o) => new BigNumber(e.Value * o.Value);
-                public static uint operator %(BigNumber e, uint o) => (uint)(e.Value % o);
-                public static bool operator ==(BigNumber e, uint o) => e.Value == o;
-                public static bool operator !=(BigNumber e, uint o) => e.Value != o;
+                public static implicit operator BigNumber(uint value) => new BigNumber(value);
+                public static implicit operator BigNumber(int value) => new BigNumber(value);
+                public static BigNumber operator <<(BigNumber number, int shift) => new BigNumber(number.Value << shift);
+                public static BigNumber operator >>(BigNumber number, int shift) => new BigNumber(number.Value >> shift);
+                public static BigNumber operator *(BigNumber left, BigNumber right) => new BigNumber(left.Value * right.Value);
+                public static uint operator %(BigNumber number, uint divisor) => (uint)(number.Value % divisor);
+                public static bool operator ==(BigNumber number, uint value) => number.Value == value;
+                public static bool operator !=(BigNumber number, uint value) => number.Value != value;
             }
 
             internal sealed class ValueCombiner
             {
-                public BigNumber Combine(BigNumber e, BigNumber o)
+                public BigNumber Combine(BigNumber left, BigNumber right)
                 {
-                    return new BigNumber(e.Value + o.Value);
+                    return new BigNumber(left.Value + right.Value);
                 }
             }
         }

@@ -25,15 +25,15 @@ namespace SystemInventory
 			/// ArgumentException and leaves the table unchanged.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void AddSection(CodeGenerator.LicenseRecord e)
+			public void AddSection(CodeGenerator.LicenseRecord record)
 			{
-				// The record itself is passed to the lookup, while it is stored under e.Name.
-				bool flag = CodeGenerator.SectionCollection.ContainsSection(this.table, e);
+				// The record itself is passed to the lookup, while it is stored under record.Name.
+				bool flag = CodeGenerator.SectionCollection.ContainsSection(this.table, record);
 				if (flag)
 				{
 					throw new ArgumentException((string)CodeGenerator.SectionCollection.GetResourceString(3172));
 				}
-				CodeGenerator.SectionCollection.AddToTable(this.table, e.Name, e);
+				CodeGenerator.SectionCollection.AddToTable(this.table, record.Name, record);
 			}
 
 			/// <summary>
@@ -41,21 +41,21 @@ namespace SystemInventory
 			/// missing.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void RemoveSection(string e)
+			public void RemoveSection(string name)
 			{
-				this.table.Remove(e);
+				this.table.Remove(name);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void CopyTo(Array e, int o)
+			public void CopyTo(Array array, int index)
 			{
-				CodeGenerator.SectionCollection.CopyToTable(this.table, e, o);
+				CodeGenerator.SectionCollection.CopyToTable(this.table, array, index);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void CopyToSections(CodeGenerator.LicenseRecord[] e, int o)
+			public void CopyToSections(CodeGenerator.LicenseRecord[] records, int index)
 			{
-				CodeGenerator.SectionCollection.CopyToCollection(this.table, e, o);
+				CodeGenerator.SectionCollection.CopyToCollection(this.table, records, index);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -71,57 +71,57 @@ namespace SystemInventory
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object GetSection(object e, object o)
+			internal static object GetSection(object table, object name)
 			{
-				return ((CodeGenerator.SectionTable)e)[o];
+				return ((CodeGenerator.SectionTable)table)[name];
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static int GetCount(object e)
+			internal static int GetCount(object table)
 			{
-				return ((CodeGenerator.SectionTable)e).Count;
+				return ((CodeGenerator.SectionTable)table).Count;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object GetSyncRoot(object e)
+			internal static object GetSyncRoot(object table)
 			{
-				return ((CodeGenerator.SectionTable)e).SyncRoot;
+				return ((CodeGenerator.SectionTable)table).SyncRoot;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static bool ContainsSection(object e, object o)
+			internal static bool ContainsSection(object table, object key)
 			{
-				return ((CodeGenerator.SectionTable)e).Contains(o);
+				return ((CodeGenerator.SectionTable)table).Contains(key);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object GetResourceString(int e)
+			internal static object GetResourceString(int id)
 			{
-				return Resources2.ResourceLookup.pAH02liPS(e);
+				return Resources2.ResourceLookup.pAH02liPS(id);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void AddToTable(object e, object o, object a)
+			internal static void AddToTable(object table, object key, object value)
 			{
-				((CodeGenerator.SectionTable)e).Add(o, a);
+				((CodeGenerator.SectionTable)table).Add(key, value);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void CopyToTable(object e, object o, int a)
+			internal static void CopyToTable(object table, object array, int index)
 			{
-				((CodeGenerator.SectionTable)e).CopyTo((Array)o, a);
+				((CodeGenerator.SectionTable)table).CopyTo((Array)array, index);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void CopyToCollection(object e, object o, int a)
+			internal static void CopyToCollection(object collection, object array, int index)
 			{
-				((ICollection)e).CopyTo((Array)o, a);
+				((ICollection)collection).CopyTo((Array)array, index);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object GetTableEnumerator(object e)
+			internal static object GetTableEnumerator(object table)
 			{
-				return ((CodeGenerator.SectionTable)e).GetRecordEnumerator();
+				return ((CodeGenerator.SectionTable)table).GetRecordEnumerator();
 			}
 		}
 
@@ -220,10 +220,10 @@ namespace SystemInventory
 			/// StreamWriter and otherwise stays null.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public IniWriter(TextWriter e)
+			public IniWriter(TextWriter writer)
 			{
-				this.baseWriter = e;
-				StreamWriter streamWriter = e as StreamWriter;
+				this.baseWriter = writer;
+				StreamWriter streamWriter = writer as StreamWriter;
 				if (streamWriter != null)
 				{
 					this.baseStream = (Stream)CodeGenerator.IniWriter.GetBaseStream(streamWriter);
@@ -258,11 +258,11 @@ namespace SystemInventory
 			/// the name is placed between two looked-up strings and is not checked or escaped.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteSection(string e)
+			public void WriteSection(string name)
 			{
 				this.ThrowIfClosed();
 				this.state = CodeGenerator.WriterState.Section;
-				this.WriteTerminatedLine(Resources2.ResourceLookup.pAH02liPS(3292) + e + (string)CodeGenerator.IniWriter.GetResourceString(3298));
+				this.WriteTerminatedLine(Resources2.ResourceLookup.pAH02liPS(3292) + name + (string)CodeGenerator.IniWriter.GetResourceString(3298));
 			}
 
 			/// <summary>
@@ -270,11 +270,11 @@ namespace SystemInventory
 			/// the same line.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteKeyWithComment(string e, string o)
+			public void WriteKeyWithComment(string name, string comment)
 			{
 				this.ThrowIfClosed();
 				this.state = CodeGenerator.WriterState.Section;
-				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(CodeGenerator.IniWriter.GetResourceString(3292), e, CodeGenerator.IniWriter.GetResourceString(3298), this.FormatComment(o)));
+				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(CodeGenerator.IniWriter.GetResourceString(3292), name, CodeGenerator.IniWriter.GetResourceString(3298), this.FormatComment(comment)));
 			}
 
 			/// <summary>
@@ -282,31 +282,31 @@ namespace SystemInventory
 			/// value, are joined into one line.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteKey(string e, string o)
+			public void WriteKey(string key, string value)
 			{
 				this.ValidateState();
 				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(new object[]
 				{
-					e,
+					key,
 					CodeGenerator.IniWriter.GetResourceString(320),
 					this.keyValueSeparator,
 					CodeGenerator.IniWriter.GetResourceString(320),
-					this.FormatValue(o)
+					this.FormatValue(value)
 				}));
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteKeyValueWithComment(string e, string o, string a)
+			public void WriteKeyValueWithComment(string key, string value, string comment)
 			{
 				this.ValidateState();
 				this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(new object[]
 				{
-					e,
+					key,
 					CodeGenerator.IniWriter.GetResourceString(320),
 					this.keyValueSeparator,
 					CodeGenerator.IniWriter.GetResourceString(320),
-					this.FormatValue(o),
-					this.FormatComment(a)
+					this.FormatValue(value),
+					this.FormatComment(comment)
 				}));
 			}
 
@@ -330,20 +330,20 @@ namespace SystemInventory
 			/// it moves Start to BeforeFirstSection.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteComment(string e)
+			public void WriteComment(string comment)
 			{
 				this.ThrowIfClosed();
 				if (this.state == CodeGenerator.WriterState.Start)
 				{
 					this.state = CodeGenerator.WriterState.BeforeFirstSection;
 				}
-				if (e == null)
+				if (comment == null)
 				{
 					this.WriteTerminatedLine("");
 				}
 				else
 				{
-					this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(this.commentChar, Resources2.ResourceLookup.pAH02liPS(320), e));
+					this.WriteTerminatedLine((string)CodeGenerator.IniWriter.ConcatStrings(this.commentChar, Resources2.ResourceLookup.pAH02liPS(320), comment));
 				}
 			}
 
@@ -354,20 +354,20 @@ namespace SystemInventory
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected virtual void Dispose(bool e)
+			protected virtual void Dispose(bool disposing)
 			{
 				// The writer is closed before its underlying stream; baseStream may be null when
 				// the writer was not a StreamWriter. Both are managed objects, so only Dispose
 				// closes them, never the finalizer.
 				if (!this.disposed)
 				{
-					if (e)
+					if (disposing)
 					{
 						CodeGenerator.IniWriter.CloseWriter(this.baseWriter);
 						CodeGenerator.IniWriter.CloseStream(this.baseStream);
 					}
 					this.disposed = true;
-					if (e)
+					if (disposing)
 					{
 						CodeGenerator.IniWriter.SuppressFinalize(this);
 					}
@@ -389,16 +389,16 @@ namespace SystemInventory
 			/// so the added quotes stay.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private string FormatValue(string e)
+			private string FormatValue(string value)
 			{
 				string result;
 				if (this.quoteValues)
 				{
-					result = '"' + this.RemoveQuotes(e) + '"';
+					result = '"' + this.RemoveQuotes(value) + '"';
 				}
 				else
 				{
-					result = this.RemoveQuotes(e);
+					result = this.RemoveQuotes(value);
 				}
 				return result;
 			}
@@ -440,9 +440,9 @@ namespace SystemInventory
 			/// without a comment.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private string FormatComment(string e)
+			private string FormatComment(string comment)
 			{
-				if (e == null)
+				if (comment == null)
 				{
 					return "";
 				}
@@ -450,14 +450,14 @@ namespace SystemInventory
 				array[0] = CodeGenerator.IniWriter.GetResourceString(320);
 				array[1] = this.commentChar;
 				array[2] = Resources2.ResourceLookup.pAH02liPS(320);
-				array[3] = e;
+				array[3] = comment;
 				return string.Concat(array);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void WriteIndentedLine(string e)
+			private void WriteIndentedLine(string line)
 			{
-				CodeGenerator.IniWriter.WriteText(this.baseWriter, this.indentBuffer.ToString() + e);
+				CodeGenerator.IniWriter.WriteText(this.baseWriter, this.indentBuffer.ToString() + line);
 			}
 
 			/// <summary>
@@ -465,42 +465,42 @@ namespace SystemInventory
 			/// blank ones, carries the current indentation.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void WriteTerminatedLine(string e)
+			private void WriteTerminatedLine(string line)
 			{
-				this.WriteIndentedLine((string)CodeGenerator.IniWriter.ConcatStrings(e, this.newLine));
+				this.WriteIndentedLine((string)CodeGenerator.IniWriter.ConcatStrings(line, this.newLine));
 			}
 
 			/// <summary>
 			/// Every occurrence of the looked-up text is removed, not just one at each end.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private string RemoveQuotes(string e)
+			private string RemoveQuotes(string value)
 			{
-				return e.Replace(Resources2.ResourceLookup.pAH02liPS(3410), "");
+				return value.Replace(Resources2.ResourceLookup.pAH02liPS(3410), "");
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object GetResourceString(int e)
+			internal static object GetResourceString(int id)
 			{
-				return Resources2.ResourceLookup.pAH02liPS(e);
+				return Resources2.ResourceLookup.pAH02liPS(id);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object RemoveRange(object e, int o, int a)
+			internal static object RemoveRange(object builder, int startIndex, int length)
 			{
-				return ((StringBuilder)e).Remove(o, a);
+				return ((StringBuilder)builder).Remove(startIndex, length);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object AppendChar(object e, char o)
+			internal static object AppendChar(object builder, char value)
 			{
-				return ((StringBuilder)e).Append(o);
+				return ((StringBuilder)builder).Append(value);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static object GetBaseStream(object e)
+			internal static object GetBaseStream(object writer)
 			{
-				return ((StreamWriter)e).BaseStream;
+				return ((StreamWriter)writer).BaseStream;
 			}
 
 			private int indentLevel;

@@ -5,7 +5,7 @@ namespace SystemInventory
         internal class NetworkAdapterReader
         {
             [System.Runtime.InteropServices.DllImport("iphlpapi.dll", EntryPoint = "GetAdaptersInfo", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
-            public static extern int GetAdaptersInfo(nint p0, ref long p1);
+            public static extern int GetAdaptersInfo(nint adapterInfo, ref long sizePointer);
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static string ReadPrimaryAdapterAddress()
             {
@@ -133,41 +133,41 @@ namespace SystemInventory
                 return App.Licensing.Resolution.HandleResolver.ResolveTypeHandle(token);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static System.Type ToSystemType(System.RuntimeTypeHandle e)
+            internal static System.Type ToSystemType(System.RuntimeTypeHandle handle)
             {
-                return System.Type.GetTypeFromHandle(e);
+                return System.Type.GetTypeFromHandle(handle);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static int GetNativeSize(System.Type e)
+            internal static int GetNativeSize(System.Type type)
             {
-                return System.Runtime.InteropServices.Marshal.SizeOf(e);
+                return System.Runtime.InteropServices.Marshal.SizeOf(type);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static nint ReallocateMemory(nint e, nint o)
+            internal static nint ReallocateMemory(nint memory, nint size)
             {
-                return System.Runtime.InteropServices.Marshal.ReAllocHGlobal(e, o);
+                return System.Runtime.InteropServices.Marshal.ReAllocHGlobal(memory, size);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object ReadStructure(nint e, System.Type o)
+            internal static object ReadStructure(nint pointer, System.Type type)
             {
-                return System.Runtime.InteropServices.Marshal.PtrToStructure(e, o);
+                return System.Runtime.InteropServices.Marshal.PtrToStructure(pointer, type);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object LookupText(int e)
+            internal static object LookupText(int id)
             {
-                return EncodingHelpers.CharacterMap.GetString(e);
+                return EncodingHelpers.CharacterMap.GetString(id);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static void FreeMemory(nint e)
+            internal static void FreeMemory(nint memory)
             {
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(e);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(memory);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static bool AreStringsEqual(object e, object o)
+            internal static bool AreStringsEqual(object left, object right)
             {
                 // Both arguments are cast to string, so a non-string argument throws
                 // InvalidCastException.
-                return (string)e == (string)o;
+                return (string)left == (string)right;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static bool AlwaysTrue()
@@ -180,15 +180,15 @@ namespace SystemInventory
                 return false;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static nint AllocateMemory(nint e)
+            internal static nint AllocateMemory(nint size)
             {
-                return System.Runtime.InteropServices.Marshal.AllocHGlobal(e);
+                return System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object ToStringArray(object e)
+            internal static object ToStringArray(object list)
             {
                 // The argument must be a List<string>, or the cast fails.
-                return ((System.Collections.Generic.List<string>)e).ToArray();
+                return ((System.Collections.Generic.List<string>)list).ToArray();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static void InitializeInstance()
@@ -204,11 +204,11 @@ namespace SystemInventory
         internal partial class DiskSerialReader
         {
             [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "CreateFile")]
-            private static extern nint CreateFile(string p0, uint p1, int p2, nint p3, int p4, int p5, nint p6);
+            private static extern nint CreateFile(string fileName, uint desiredAccess, int shareMode, nint securityAttributes, int creationDisposition, int flagsAndAttributes, nint templateFile);
             [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "CloseHandle")]
-            private static extern bool CloseHandle(nint p0);
+            private static extern bool CloseHandle(nint handle);
             [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "DeviceIoControl", SetLastError = true)]
-            internal static extern bool DeviceIoControl(nint p0, uint p1, nint p2, uint p3, [System.Runtime.InteropServices.Out] nint p4, uint p5, ref uint p6, nint p7);
+            internal static extern bool DeviceIoControl(nint device, uint ioControlCode, nint inBuffer, uint inBufferSize, [System.Runtime.InteropServices.Out] nint outBuffer, uint outBufferSize, ref uint bytesReturned, nint overlapped);
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static string ReadDiskSerial()
             {
@@ -307,9 +307,9 @@ namespace SystemInventory
                 RunRuntimeCheck();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object ConcatStrings(object e, object o)
+            internal static object ConcatStrings(object first, object second)
             {
-                return string.Concat((string)e, (string)o);
+                return string.Concat((string)first, (string)second);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static object GetOperatingSystem()
@@ -317,30 +317,30 @@ namespace SystemInventory
                 return System.Environment.OSVersion;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object LookupLabel(int e)
+            internal static object LookupLabel(int id)
             {
-                return EncodingHelpers.CharacterMap.GetString(e);
+                return EncodingHelpers.CharacterMap.GetString(id);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static int ToHandleValue(nint e)
+            internal static int ToHandleValue(nint handle)
             {
                 // The handle is narrowed to int before the comparison with -1.
-                return (int)(System.IntPtr)e;
+                return (int)(System.IntPtr)handle;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static System.Type ToSystemType(System.RuntimeTypeHandle e)
+            internal static System.Type ToSystemType(System.RuntimeTypeHandle handle)
             {
-                return System.Type.GetTypeFromHandle(e);
+                return System.Type.GetTypeFromHandle(handle);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static nint AllocateBuffer(int e)
+            internal static nint AllocateBuffer(int size)
             {
-                return System.Runtime.InteropServices.Marshal.AllocHGlobal(e);
+                return System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static void WriteStructure(object e, nint o, bool @as)
+            internal static void WriteStructure(object structure, nint pointer, bool deleteOld)
             {
-                System.Runtime.InteropServices.Marshal.StructureToPtr(e, o, @as);
+                System.Runtime.InteropServices.Marshal.StructureToPtr(structure, pointer, deleteOld);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static System.RuntimeTypeHandle ResolveTypeHandle(int token)
@@ -348,19 +348,19 @@ namespace SystemInventory
                 return App.Licensing.Resolution.HandleResolver.ResolveTypeHandle(token);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object ReadStructure(nint e, System.Type o)
+            internal static object ReadStructure(nint pointer, System.Type type)
             {
-                return System.Runtime.InteropServices.Marshal.PtrToStructure(e, o);
+                return System.Runtime.InteropServices.Marshal.PtrToStructure(pointer, type);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object ReadAnsiString(nint e)
+            internal static object ReadAnsiString(nint pointer)
             {
-                return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(e);
+                return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(pointer);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static int GetStringLength(object e)
+            internal static int GetStringLength(object text)
             {
-                return ((string)e).Length;
+                return ((string)text).Length;
             }
         }
         private sealed partial class DynamicOps
@@ -379,9 +379,9 @@ namespace SystemInventory
                 InitializeStaticStage();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static void RunWorkItem(object e)
+            internal static void RunWorkItem(object number)
             {
-                ((BigNumber)e).Process();
+                ((BigNumber)number).Process();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static bool AlwaysTrue()
@@ -394,78 +394,78 @@ namespace SystemInventory
                 return false;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object BoxUnsigned(uint e)
+            internal static object BoxUnsigned(uint value)
             {
                 // The value is converted with BigNumber's implicit conversion from uint and
                 // returned boxed.
-                return (BigNumber)e;
+                return (BigNumber)value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static ComparisonResult CompareValues(object e, object o)
+            internal static ComparisonResult CompareValues(object left, object right)
             {
                 // Both arguments must be BigNumber instances, or the casts throw.
-                return Compare((BigNumber)e, (BigNumber)o);
+                return Compare((BigNumber)left, (BigNumber)right);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object CombineWithUint(object e, uint o)
+            internal static object CombineWithUint(object number, uint word)
             {
-                return Combine((BigNumber)e, o);
+                return Combine((BigNumber)number, word);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object ShiftLeft(object e, int o)
+            internal static object ShiftLeft(object number, int shift)
             {
                 // The shift count is passed straight to BigNumber's operator, so its range rules
                 // apply unchanged.
-                return (BigNumber)e << o;
+                return (BigNumber)number << shift;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object ShiftRight(object e, int o)
+            internal static object ShiftRight(object number, int shift)
             {
-                return (BigNumber)e >> o;
+                return (BigNumber)number >> shift;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static bool IsEqualTo(object e, uint o)
+            internal static bool IsEqualTo(object number, uint value)
             {
-                return (BigNumber)e == o;
+                return (BigNumber)number == value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static uint Remainder(object e, uint o)
+            internal static uint Remainder(object number, uint divisor)
             {
                 // The remainder comes back as a uint, so the divisor must be nonzero for
                 // BigNumber's % operator.
-                return (BigNumber)e % o;
+                return (BigNumber)number % divisor;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static uint ExtractUnsigned(object e, uint o)
+            internal static uint ExtractUnsigned(object number, uint index)
             {
-                return Extract((BigNumber)e, o);
+                return Extract((BigNumber)number, index);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object BoxInt(int e)
+            internal static object BoxInt(int value)
             {
-                return (BigNumber)e;
+                return (BigNumber)value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object Multiply(object e, object o)
+            internal static object Multiply(object left, object right)
             {
-                return (BigNumber)e * (BigNumber)o;
+                return (BigNumber)left * (BigNumber)right;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object CallTernary(object e, object o, object @as)
+            internal static object CallTernary(object combiner, object left, object right)
             {
                 // The first argument must be a ValueCombiner. The other two are unboxed to
                 // BigNumber before the call.
-                return ((ValueCombiner)e).Combine((BigNumber)o, (BigNumber)@as);
+                return ((ValueCombiner)combiner).Combine((BigNumber)left, (BigNumber)right);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static bool IsNotEqualTo(object e, uint o)
+            internal static bool IsNotEqualTo(object number, uint value)
             {
-                return (BigNumber)e != o;
+                return (BigNumber)number != value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static object LookupString(int e)
+            internal static object LookupString(int id)
             {
-                return EncodingHelpers.CharacterMap.GetString(e);
+                return EncodingHelpers.CharacterMap.GetString(id);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static void InitializeStage()
