@@ -108,7 +108,7 @@ namespace Tests
             writer.WriteComment("top");
             Assert.Throws<InvalidOperationException>(() => writer.WriteKey("early", "x"));
             writer.WriteBlankLine();
-            writer.WriteKeyWithComment("first", "about first");
+            writer.WriteSectionWithComment("first", "about first");
             writer.WriteKey("name", "a value");
             writer.WriteKeyValueWithComment("other", "b", "note");
             writer.WriteSection("second");

@@ -8,10 +8,10 @@ namespace MessageDialogs
     internal class MessageBoxForm : Form
     {
         private System.ComponentModel.Container components;
-        private MessageBoxForm.GradientPanel panel1;
-        private Button button1;
-        private Label label1;
-        private Label label2;
+        private MessageBoxForm.GradientPanel gradientPanel;
+        private Button okButton;
+        private Label captionLabel;
+        private Label textLabel;
 
         /// <summary>
         /// Snag_Caption and MessageBoxCaption are two names for the same label. Setting either one
@@ -19,50 +19,50 @@ namespace MessageDialogs
         /// </summary>
         public string Snag_Caption
         {
-            get { return label1.Text; }
-            set { label1.Text = value; }
+            get { return captionLabel.Text; }
+            set { captionLabel.Text = value; }
         }
 
         public string MessageBoxCaption
         {
-            get { return label1.Text; }
-            set { label1.Text = value; }
+            get { return captionLabel.Text; }
+            set { captionLabel.Text = value; }
         }
 
         public string Snag_Text
         {
-            get { return label2.Text; }
-            set { label2.Text = value; }
+            get { return textLabel.Text; }
+            set { textLabel.Text = value; }
         }
 
         public string MessageBoxText
         {
-            get { return label2.Text; }
-            set { label2.Text = value; }
+            get { return textLabel.Text; }
+            set { textLabel.Text = value; }
         }
 
         public Color Gradient_Begin
         {
-            get { return panel1.GetStartColor(); }
-            set { panel1.SetStartColor(value); }
+            get { return gradientPanel.GetStartColor(); }
+            set { gradientPanel.SetStartColor(value); }
         }
 
         public Color MessageBoxGradientBegin
         {
-            get { return panel1.GetStartColor(); }
-            set { panel1.SetStartColor(value); }
+            get { return gradientPanel.GetStartColor(); }
+            set { gradientPanel.SetStartColor(value); }
         }
 
         public Color MessageBoxGradientEnd
         {
-            get { return panel1.GetEndColor(); }
-            set { panel1.SetEndColor(value); }
+            get { return gradientPanel.GetEndColor(); }
+            set { gradientPanel.SetEndColor(value); }
         }
 
         public Color Gradient_End
         {
-            get { return panel1.GetEndColor(); }
-            set { panel1.SetEndColor(value); }
+            get { return gradientPanel.GetEndColor(); }
+            set { gradientPanel.SetEndColor(value); }
         }
 
         public MessageBoxForm()
@@ -89,83 +89,83 @@ namespace MessageDialogs
         /// </summary>
         private void InitializeComponent()
         {
-            this.panel1 = new MessageBoxForm.GradientPanel();
-            this.label2 = new Label();
-            this.label1 = new Label();
-            this.button1 = new Button();
-            this.panel1.SuspendLayout();
+            this.gradientPanel = new MessageBoxForm.GradientPanel();
+            this.textLabel = new Label();
+            this.captionLabel = new Label();
+            this.okButton = new Button();
+            this.gradientPanel.SuspendLayout();
             this.SuspendLayout();
             // 
-            // panel1
+            // gradientPanel
             // 
-            this.panel1.SetStartColor(Color.White);
-            this.panel1.Controls.Add(this.label2);
-            this.panel1.Controls.Add(this.label1);
-            this.panel1.Controls.Add(this.button1);
-            this.panel1.SetActive(false);
-            this.panel1.SetGradientEnabled(true);
-            this.panel1.Dock = DockStyle.Fill;
-            this.panel1.SetEndColor(Color.FromArgb(157, 211, 252));
-            this.panel1.SetHorizontal(true);
-            this.panel1.SetFlat(true);
-            this.panel1.Location = new Point(0, 0);
-            this.panel1.Name = Resources2.ResourceLookup.GetString(14042);
-            this.panel1.SetBellShape(false);
-            this.panel1.Size = new Size(282, 154);
-            this.panel1.TabIndex = 0;
+            this.gradientPanel.SetStartColor(Color.White);
+            this.gradientPanel.Controls.Add(this.textLabel);
+            this.gradientPanel.Controls.Add(this.captionLabel);
+            this.gradientPanel.Controls.Add(this.okButton);
+            this.gradientPanel.SetActive(false);
+            this.gradientPanel.SetGradientEnabled(true);
+            this.gradientPanel.Dock = DockStyle.Fill;
+            this.gradientPanel.SetEndColor(Color.FromArgb(157, 211, 252));
+            this.gradientPanel.SetHorizontal(true);
+            this.gradientPanel.SetFlat(true);
+            this.gradientPanel.Location = new Point(0, 0);
+            this.gradientPanel.Name = Resources2.ResourceLookup.GetString(14042);
+            this.gradientPanel.SetBellShape(false);
+            this.gradientPanel.Size = new Size(282, 154);
+            this.gradientPanel.TabIndex = 0;
             // 
-            // label2
+            // textLabel
             // 
-            this.label2.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.label2.BackColor = Color.Transparent;
-            this.label2.Location = new Point(8, 32);
-            this.label2.Name = Resources2.ResourceLookup.GetString(14058);
-            this.label2.Size = new Size(268, 88);
-            this.label2.TabIndex = 2;
-            this.label2.Text = Resources2.ResourceLookup.GetString(14074);
+            this.textLabel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.textLabel.BackColor = Color.Transparent;
+            this.textLabel.Location = new Point(8, 32);
+            this.textLabel.Name = Resources2.ResourceLookup.GetString(14058);
+            this.textLabel.Size = new Size(268, 88);
+            this.textLabel.TabIndex = 2;
+            this.textLabel.Text = Resources2.ResourceLookup.GetString(14074);
             // 
-            // label1
+            // captionLabel
             // 
-            this.label1.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.label1.BackColor = Color.Transparent;
-            this.label1.Font = new Font(Resources2.ResourceLookup.GetString(14240), 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            this.label1.Location = new Point(0, 8);
-            this.label1.Name = Resources2.ResourceLookup.GetString(14284);
-            this.label1.Size = new Size(280, 16);
-            this.label1.TabIndex = 1;
-            this.label1.Text = Resources2.ResourceLookup.GetString(14300);
-            this.label1.TextAlign = ContentAlignment.TopCenter;
+            this.captionLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            this.captionLabel.BackColor = Color.Transparent;
+            this.captionLabel.Font = new Font(Resources2.ResourceLookup.GetString(14240), 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.captionLabel.Location = new Point(0, 8);
+            this.captionLabel.Name = Resources2.ResourceLookup.GetString(14284);
+            this.captionLabel.Size = new Size(280, 16);
+            this.captionLabel.TabIndex = 1;
+            this.captionLabel.Text = Resources2.ResourceLookup.GetString(14300);
+            this.captionLabel.TextAlign = ContentAlignment.TopCenter;
             // 
-            // button1
+            // okButton
             // 
-            this.button1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right;
-            this.button1.BackColor = SystemColors.Control;
-            this.button1.Location = new Point(200, 127);
-            this.button1.Name = Resources2.ResourceLookup.GetString(14346);
-            this.button1.Size = new Size(75, 20);
-            this.button1.TabIndex = 0;
-            this.button1.Text = Resources2.ResourceLookup.GetString(14364);
-            this.button1.UseVisualStyleBackColor = false;
-            this.button1.Click += new EventHandler(this.button1_Click);
+            this.okButton.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right;
+            this.okButton.BackColor = SystemColors.Control;
+            this.okButton.Location = new Point(200, 127);
+            this.okButton.Name = Resources2.ResourceLookup.GetString(14346);
+            this.okButton.Size = new Size(75, 20);
+            this.okButton.TabIndex = 0;
+            this.okButton.Text = Resources2.ResourceLookup.GetString(14364);
+            this.okButton.UseVisualStyleBackColor = false;
+            this.okButton.Click += new EventHandler(this.okButton_Click);
             // 
             // MessageBoxForm
             // 
             this.AutoScaleBaseSize = new Size(5, 13);
             this.ClientSize = new Size(282, 154);
-            this.Controls.Add(this.panel1);
+            this.Controls.Add(this.gradientPanel);
             this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
             this.Name = Resources2.ResourceLookup.GetString(14372);
             this.ShowIcon = false;
             this.StartPosition = FormStartPosition.CenterScreen;
             this.TopMost = true;
-            this.panel1.ResumeLayout(false);
+            this.gradientPanel.ResumeLayout(false);
             this.ResumeLayout(false);
         }
 
         /// <summary>
         /// This is the only button, and it closes the form without setting a DialogResult.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void okButton_Click(object sender, EventArgs e)
         {
             Close();
         }

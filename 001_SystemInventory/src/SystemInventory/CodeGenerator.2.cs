@@ -70,7 +70,7 @@ namespace SystemInventory
                     }
                     else
                     {
-                        SetName(BuildReport(false, false), path);
+                        WriteAllText(BuildReport(false, false), path);
                     }
                 }
                 finally

@@ -52,7 +52,7 @@ namespace SystemInventory
 
                 // This call sits outside any try block, so an exception thrown inside it aborts
                 // all the settings that follow.
-                AddName(BlobFactory, GetKeyValue(record, EncodingHelpers.CharacterMap.GetString(8842)));
+                AppendText(BlobFactory, GetKeyValue(record, EncodingHelpers.CharacterMap.GetString(8842)));
 
                 try
                 {

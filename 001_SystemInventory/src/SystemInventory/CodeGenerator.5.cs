@@ -140,13 +140,13 @@ namespace SystemInventory
             public static int GetLength(string text) => text?.Length ?? 0;
             public static void WriteBytes(Stream stream, byte[] buffer, int offset, int count) => stream.Write(buffer, offset, count);
             public static void CloseStream(Stream stream) => stream.Close();
-            public static void SetName(string text, string path) => File.WriteAllText(path, text);
+            public static void WriteAllText(string text, string path) => File.WriteAllText(path, text);
             public static object GetStringById(int id) => EncodingHelpers.CharacterMap.GetString(id);
             public static object FindItem(SectionCollection records, object name) => records[(string)name];
             public static object GetKeyValue(object record, object key) => ((LicenseRecord)record).GetValue((string)key);
             public static int ParseInt(string text) => int.Parse(text);
             public static bool ParseBool(object text) => bool.Parse((string)text);
-            public static void AddName(StringBuilder builder, object text) => builder.Append((string)text);
+            public static void AppendText(StringBuilder builder, object text) => builder.Append((string)text);
             public static object ToByteArray(object text) => Convert.FromBase64String((string)text);
             public static object SplitText(string text, char[] separators) => text.Split(separators);
             public static string ReplaceText(object text, object oldValue, object newValue) => ((string)text).Replace((string)oldValue, (string)newValue);

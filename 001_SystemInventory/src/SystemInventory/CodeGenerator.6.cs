@@ -58,7 +58,7 @@ namespace SystemInventory
             /// <summary>
             /// STORAGE_PROPERTY_ID; the default is the device property.
             /// </summary>
-            internal enum ShareFlags
+            internal enum StoragePropertyId
             {
                 StorageDeviceProperty = 0
             }
@@ -66,7 +66,7 @@ namespace SystemInventory
             /// <summary>
             /// STORAGE_QUERY_TYPE; the default is the standard query.
             /// </summary>
-            internal enum AccessMode
+            internal enum StorageQueryType
             {
                 PropertyStandardQuery = 0
             }
@@ -77,8 +77,8 @@ namespace SystemInventory
             [StructLayout(LayoutKind.Sequential)]
             internal struct DeviceQuery
             {
-                public ShareFlags PropertyId;
-                public AccessMode QueryType;
+                public StoragePropertyId PropertyId;
+                public StorageQueryType QueryType;
                 [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
                 public byte[] AdditionalParameters;
             }

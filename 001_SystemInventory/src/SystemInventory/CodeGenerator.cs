@@ -270,7 +270,7 @@ namespace SystemInventory
 			/// the same line.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteKeyWithComment(string name, string comment)
+			public void WriteSectionWithComment(string name, string comment)
 			{
 				this.ThrowIfClosed();
 				this.state = CodeGenerator.WriterState.Section;

@@ -242,8 +242,8 @@ namespace SystemInventory
                             // Both fields are set to their default values, so the query uses the
                             // first member of each enum.
                             DeviceQuery query = default(DeviceQuery);
-                            query.PropertyId = default(ShareFlags);
-                            query.QueryType = default(AccessMode);
+                            query.PropertyId = default(StoragePropertyId);
+                            query.QueryType = default(StorageQueryType);
                             // The input size is the marshalled size of the query type, so the byte
                             // count passed to the driver matches what StructureToPtr writes.
                             uint querySize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(ToSystemType(App.Licensing.Resolution.HandleResolver.ResolveTypeHandle(33554504)));

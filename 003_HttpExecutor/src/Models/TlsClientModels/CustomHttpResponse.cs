@@ -16,7 +16,7 @@ public sealed class CustomHttpResponse
         _version = ParseVersion(dto.UsedProtocol);
         // Headers and body share dto.Headers; the content part keeps only the Content-* entries.
         _headersCollection = new CustomHttpHeaders(dto.Headers);
-        _bodyAsBytes = new CustomHttpContent(dto.Body, dto.Headers);
+        _content = new CustomHttpContent(dto.Body, dto.Headers);
     }
 
     #endregion
@@ -28,7 +28,7 @@ public sealed class CustomHttpResponse
     private readonly string _reasonPhrase;
     private readonly Version _version;
     private readonly CustomHttpHeaders _headersCollection;
-    private readonly CustomHttpContent _bodyAsBytes;
+    private readonly CustomHttpContent _content;
     #endregion
 
 
@@ -38,7 +38,7 @@ public sealed class CustomHttpResponse
     public string ReasonPhrase => _reasonPhrase;
     public Version Version => _version;
     public CustomHttpHeaders Headers => _headersCollection;
-    public CustomHttpContent Content => _bodyAsBytes;
+    public CustomHttpContent Content => _content;
     #endregion
 
 
