@@ -28,8 +28,7 @@ namespace SystemInventory
 			public void AddSection(CodeGenerator.LicenseRecord record)
 			{
 				// The record itself is passed to the lookup, while it is stored under record.Name.
-				bool flag = CodeGenerator.SectionCollection.ContainsSection(this.table, record);
-				if (flag)
+				if (CodeGenerator.SectionCollection.ContainsSection(this.table, record))
 				{
 					throw new ArgumentException((string)CodeGenerator.SectionCollection.GetResourceString(3172));
 				}
@@ -391,16 +390,14 @@ namespace SystemInventory
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private string FormatValue(string value)
 			{
-				string result;
 				if (this.quoteValues)
 				{
-					result = '"' + this.RemoveQuotes(value) + '"';
+					return '"' + this.RemoveQuotes(value) + '"';
 				}
 				else
 				{
-					result = this.RemoveQuotes(value);
+					return this.RemoveQuotes(value);
 				}
-				return result;
 			}
 
 			/// <summary>
@@ -446,12 +443,11 @@ namespace SystemInventory
 				{
 					return "";
 				}
-				object[] array = new object[4];
-				array[0] = CodeGenerator.IniWriter.GetResourceString(320);
-				array[1] = this.commentChar;
-				array[2] = Resources2.ResourceLookup.pAH02liPS(320);
-				array[3] = comment;
-				return string.Concat(array);
+				return string.Concat(
+					CodeGenerator.IniWriter.GetResourceString(320),
+					this.commentChar,
+					Resources2.ResourceLookup.pAH02liPS(320),
+					comment);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

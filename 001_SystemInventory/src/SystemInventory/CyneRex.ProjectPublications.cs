@@ -325,7 +325,7 @@ namespace SystemInventory
             internal static int ToHandleValue(nint handle)
             {
                 // The handle is narrowed to int before the comparison with -1.
-                return (int)(System.IntPtr)handle;
+                return (int)handle;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static System.Type ToSystemType(System.RuntimeTypeHandle handle)
