@@ -131,19 +131,9 @@ namespace SystemInventory
                 ((TextWriter)writer).Flush();
             }
 
-            internal static object ConcatStrings(object first, object second, object third, object fourth)
-            {
-                return string.Concat(first, second, third, fourth);
-            }
-
-            internal static object ConcatStrings(object[] values)
+            internal static object ConcatStrings(params object[] values)
             {
                 return string.Concat(values);
-            }
-
-            internal static object ConcatStrings(object first, object second, object third)
-            {
-                return string.Concat(first, second, third);
             }
 
             internal static void DisposeWriter(object writer, bool disposing)
@@ -167,11 +157,6 @@ namespace SystemInventory
             internal static void WriteText(object writer, string text)
             {
                 ((TextWriter)writer).Write(text);
-            }
-
-            internal static object ConcatStrings(object first, object second)
-            {
-                return string.Concat(first, second);
             }
         }
     }
